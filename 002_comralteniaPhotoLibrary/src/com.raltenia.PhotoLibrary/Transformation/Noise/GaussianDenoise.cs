@@ -1,0 +1,86 @@
+using RalteNia.PhotoLibrary.Color;
+
+namespace RalteNia.PhotoLibrary.Transformation.Noise
+{
+    public class GaussianDenoise : ITransformation
+    {
+        public void Transform(FloatColor[] image, int width, int height)
+        {
+            if (width < 3 || height < 3)
+                return;
+
+            float accX, accY, accZ;
+
+            int currentRow = 0;
+            int nextRow = width;
+
+            for (int j = 1; j < height - 1; ++j)
+            {
+                int prevRow = currentRow;
+                currentRow = nextRow;
+                nextRow += width;
+                for (int i = 1; i < width - 1; ++i)
+                {
+                    accX = 0;
+                    accY = 0;
+                    accZ = 0;
+
+                    FloatColor color = new FloatColor();
+
+                    // the first row
+                    color = image[prevRow + i - 1];
+                    accX += 1 * color.X;
+                    accY += 1 * color.Y;
+                    accZ += 1 * color.Z;
+
+                    color = image[prevRow + i];
+                    accX += 2 * color.X;
+                    accY += 2 * color.Y;
+                    accZ += 2 * color.Z;
+
+                    color = image[prevRow + i + 1];
+                    accX += 1 * color.X;
+                    accY += 1 * color.Y;
+                    accZ += 1 * color.Z;
+
+
+                    // the second row
+                    color = image[currentRow + i - 1];
+                    accX += 2 * color.X;
+                    accY += 2 * color.Y;
+                    accZ += 2 * color.Z;
+
+                    color = image[currentRow + i];
+                    accX += 4 * color.X;
+                    accY += 4 * color.Y;
+                    accZ += 4 * color.Z;
+
+                    color = image[currentRow + i + 1];
+                    accX += 2 * color.X;
+                    accY += 2 * color.Y;
+                    accZ += 2 * color.Z;
+
+                    // the third row
+                    color = image[nextRow + i - 1];
+                    accX += 1 * color.X;
+                    accY += 1 * color.Y;
+                    accZ += 1 * color.Z;
+
+                    color = image[nextRow + i];
+                    accX += 2 * color.X;
+                    accY += 2 * color.Y;
+                    accZ += 2 * color.Z;
+
+                    color = image[nextRow + i + 1];
+                    accX += 1 * color.X;
+                    accY += 1 * color.Y;
+                    accZ += 1 * color.Z;
+
+                    image[currentRow + i].X = accX / 16;
+                    image[currentRow + i].Y = accY / 16;
+                    image[currentRow + i].Z = accZ / 16;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Windows.Data;
+using System.Windows.Media;
+
+namespace RalteNia.PhotoTouch.View
+{
+    public class PictureNameToBrushConverter : IValueConverter
+    {
+        #region Fields
+
+        private string todaySuffix;
+
+        private const string touched = "_TOUCHED_";
+        #endregion
+
+        #region Constructors
+        
+        public PictureNameToBrushConverter()
+        {
+            todaySuffix = touched + DateTime.Now.ToString("yyyyMMdd");
+        }
+        #endregion
+
+        #region Properties
+
+        public Brush NormalBrush
+        {
+            get;
+            set;
+        }
+
+        public Brush TouchedBrush
+        {
+            get;
+            set;
+        }
+
+        public Brush TouchedTodayBrush
+        {
+            get;
+            set;
+        }
+        #endregion
+
+        #region IValueConverter Members
+
+        public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
+        {
+            var name = Path.GetFileNameWithoutExtension(value as string);
+            if (name.Length > todaySuffix.Length)
+            {
+                if (name.EndsWith(todaySuffix))
+                {
+                    return TouchedTodayBrush;
+                }
+                name = name.Substring(name.Length - 17);
+                if (name.StartsWith(touched))
+                {
+                    name = name.Substring(name.Length - 8);
+                    int tempNumber;
+                    if (int.TryParse(name, out tempNumber))
+                    {
+                        return TouchedBrush;
+                    }
+                }
+            }
+
+            return NormalBrush;
+        }
+
+        public Object ConvertBack(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace RalteNia.PhotoTouch.View.Processing
+{
+    using System.Windows.Controls;
+
+    public partial class ProcessingProgressControl : UserControl
+    {
+        public ProcessingProgressControl()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

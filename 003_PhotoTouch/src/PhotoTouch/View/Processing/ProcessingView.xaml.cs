@@ -1,0 +1,12 @@
+namespace RalteNia.PhotoTouch.View.Processing
+{
+    using Microsoft.Phone.Controls;
+
+    public partial class ProcessingView : PhoneApplicationPage
+    {
+        public ProcessingView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace RalteNia.PhotoTouch.View.Processing
+{
+    public partial class ProcessingDoneControl : UserControl
+    {
+        public ProcessingDoneControl()
+        {
+            InitializeComponent();
+        }
+    }
+}
