@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using GalaSoft.MvvmLight;
-using RalteNia.PhotoLibrary.GalleryUtils;
-using RalteNia.PhotoLibrary.ImageProcessing;
 using RalteNia.PhotoTouch.Model;
 using RalteNia.PhotoTouch.Model.State;
 using RalteNia.PhotoTouch.Text;
