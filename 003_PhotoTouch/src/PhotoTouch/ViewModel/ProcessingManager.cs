@@ -10,6 +10,10 @@ namespace RalteNia.PhotoTouch.Model
     using Microsoft.Phone.Shell;
     using RalteNia.PhotoLibrary.Color;
     using RalteNia.PhotoLibrary.Transformation;
+    using RalteNia.PhotoLibrary.Transformation.ColorSpace;
+    using RalteNia.PhotoLibrary.Transformation.Histogram;
+    using RalteNia.PhotoLibrary.Transformation.Noise;
+    using RalteNia.PhotoLibrary.Transformation.Saturation;
     using RalteNia.PhotoLibrary.Transformation.Trial;
     using RalteNia.PhotoTouch.Model.State;
     using RalteNia.PhotoTouch.Model.Trial;
@@ -195,7 +199,39 @@ namespace RalteNia.PhotoTouch.Model
                 this.Transformations.Add(new AddTrialTexts("/Resources/Trial/Trial.jpg"));
             }
 
-            this.FrameCreator = FrameCreatorFactory.Create(this.ConfigurationState.ChosenFrame);
+            ConfigurationState configuration = this.ConfigurationState;
+            if (configuration.Denoise)
+            {
+                this.Transformations.Add(new GaussianDenoise());
+            }
+
+            if (configuration.AdjustWhiteBalance && configuration.IncreaseContrast)
+            {
+                this.Transformations.Add(new RGBHistogramStretch());
+            }
+            else if (configuration.AdjustWhiteBalance && configuration.IncreaseContrastExtreme)
+            {
+                this.Transformations.Add(new RGBHistogramEqualize());
+            }
+
+            bool valueContrast = !configuration.AdjustWhiteBalance && (configuration.IncreaseContrast || configuration.IncreaseContrastExtreme);
+            if (valueContrast || configuration.IncreaseSaturation || configuration.IncreaseSaturationExtreme)
+            {
+                this.Transformations.Add(new RGBToHSVConverter());
+                if (valueContrast)
+                {
+                    this.Transformations.Add(configuration.IncreaseContrast ? (ITransformation)new HSVHistogramStretch() : new HSVHistogramEqualize());
+                }
+
+                if (configuration.IncreaseSaturation || configuration.IncreaseSaturationExtreme)
+                {
+                    this.Transformations.Add(new SaturationIncrease(configuration.IncreaseSaturation ? SaturationIncrease.IncreaseRatioStandard : SaturationIncrease.IncreaseRatioExtreme));
+                }
+
+                this.Transformations.Add(new HSVToRGBConverter());
+            }
+
+            this.FrameCreator = configuration.AddFrame ? FrameCreatorFactory.Create(configuration.ChosenFrame) : null;
             this.FrameDescription = this.ConfigurationState.AddFrameDescription ? this.ConfigurationState.FrameDescription : null;
 
             foreach (PictureDescriptor pictureDescriptor in this.ProcessingState.PictureDescriptors)
@@ -232,7 +268,14 @@ namespace RalteNia.PhotoTouch.Model
                     ProcessingPictureData imageData = this.LoadPictureQueue[0];
                     this.ImageIOHandler.LoadImage(imageData);
                     this.LoadPictureQueue.Remove(imageData);
-                    this.QueueAutomaticTransformation(imageData);
+                    if (imageData.PictureNotFound)
+                    {
+                        this.RemoveProcessed(imageData.PictureDescriptor);
+                    }
+                    else
+                    {
+                        this.QueueAutomaticTransformation(imageData);
+                    }
 
                     if (loadAll == true)
                     {
@@ -284,7 +327,12 @@ namespace RalteNia.PhotoTouch.Model
                 this.SavePictureQueue.Remove(processingPictureData);
             }
 
-            this.ProcessingState.RemoveProcessed(processingPictureData.PictureDescriptor);
+            this.RemoveProcessed(processingPictureData.PictureDescriptor);
+        }
+
+        private void RemoveProcessed(PictureDescriptor pictureDescriptor)
+        {
+            this.ProcessingState.RemoveProcessed(pictureDescriptor);
 
             if (this.ProcessingState.PictureDescriptors.Count == 0)
             {

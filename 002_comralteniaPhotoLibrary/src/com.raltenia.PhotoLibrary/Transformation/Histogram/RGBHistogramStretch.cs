@@ -15,7 +15,7 @@ namespace RalteNia.PhotoLibrary.Transformation.Histogram
 
             int[][] histogram = { new int[256], new int[256], new int[256] };
 
-            int[] pixelsCountThreshold = { totalLength * rThresholdRatio / rThresholdRatio,
+            int[] pixelsCountThreshold = { totalLength / rThresholdRatio,
                                            totalLength / gThresholdRatio,
                                            totalLength / bThresholdRatio};
 
