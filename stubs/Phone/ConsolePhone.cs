@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -125,6 +126,7 @@ namespace PhoneStandIn
             {
                 Device.Raise(PhoneApplicationService.Current, "Deactivated", new DeactivatedEventArgs());
                 tombstonedPage = Device.Frame.CurrentSource;
+                CultureInfo.CurrentUICulture = CultureInfo.InstalledUICulture;
                 output.WriteLine("(tombstoned)");
             }
             else if (line == "activate")
