@@ -7,50 +7,9 @@ using System.Reflection;
 
 namespace System.Windows.Interactivity
 {
-    public abstract class Behavior<T> : DependencyObject where T : DependencyObject
+    /// <summary>What is attached to one object at a time: behaviours and triggers.</summary>
+    public abstract class AttachedObject : DependencyObject
     {
-        protected T AssociatedObject { get; private set; }
-
-        public void Attach(DependencyObject dependencyObject)
-        {
-            AssociatedObject = (T)dependencyObject;
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
-
-        protected virtual void OnAttached()
-        {
-        }
-
-        protected virtual void OnDetaching()
-        {
-        }
-    }
-
-    public abstract class TriggerAction : DependencyObject
-    {
-        internal void CallInvoke(object parameter)
-        {
-            Invoke(parameter);
-        }
-
-        protected abstract void Invoke(object parameter);
-    }
-
-    public abstract class TriggerBase : DependencyObject
-    {
-        protected TriggerBase()
-        {
-            Actions = new List<TriggerAction>();
-        }
-
-        public List<TriggerAction> Actions { get; private set; }
-
         protected DependencyObject AssociatedObject { get; private set; }
 
         public void Attach(DependencyObject dependencyObject)
@@ -72,6 +31,34 @@ namespace System.Windows.Interactivity
         protected virtual void OnDetaching()
         {
         }
+    }
+
+    public abstract class Behavior<T> : AttachedObject where T : DependencyObject
+    {
+        protected new T AssociatedObject
+        {
+            get { return (T)base.AssociatedObject; }
+        }
+    }
+
+    public abstract class TriggerAction : DependencyObject
+    {
+        internal void CallInvoke(object parameter)
+        {
+            Invoke(parameter);
+        }
+
+        protected abstract void Invoke(object parameter);
+    }
+
+    public abstract class TriggerBase : AttachedObject
+    {
+        protected TriggerBase()
+        {
+            Actions = new List<TriggerAction>();
+        }
+
+        public List<TriggerAction> Actions { get; private set; }
 
         protected void InvokeActions(object parameter)
         {
