@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media.Imaging;
 using PhoneStandIn;
 using RalteNia.PhotoTouch.Text;
 using RalteNia.PhotoTouch.View;
@@ -102,6 +103,7 @@ namespace PhotoTouch.Tests
             phone.Do("ChooseFrame");
             ChooseFrameViewModel choose = (ChooseFrameViewModel)Assert.IsType<ChooseFrameView>(phone.Page).DataContext;
             Assert.Equal(Enumerable.Range(0, 11), choose.Frames.Cast<int>());
+            Assert.All(choose.Frames.Cast<int>(), frame => Assert.True(((BitmapSource)new FrameIndexToSampleConverter().Convert(frame, null, null, null)).PixelWidth > 0));
             phone.Do("SelectedFrame=3");
 
             Assert.Equal(3, ((MainViewModel)Assert.IsType<MainView>(phone.Page).DataContext).ChosenFrame);
