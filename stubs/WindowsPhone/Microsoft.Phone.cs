@@ -15,25 +15,16 @@ namespace System.Windows.Navigation
 {
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(object content, Uri uri)
+        public NavigationEventArgs(object content)
         {
             Content = content;
-            Uri = uri;
         }
 
         public object Content { get; private set; }
-
-        public Uri Uri { get; private set; }
     }
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        public NavigationFailedEventArgs(Uri uri)
-        {
-            Uri = uri;
-        }
-
-        public Uri Uri { get; private set; }
     }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
@@ -87,7 +78,7 @@ namespace Microsoft.Phone.Controls
             {
                 if (NavigationFailed != null)
                 {
-                    NavigationFailed(this, new NavigationFailedEventArgs(source));
+                    NavigationFailed(this, new NavigationFailedEventArgs());
                 }
 
                 return false;
@@ -116,7 +107,7 @@ namespace Microsoft.Phone.Controls
             Device.Raise(page, "Loaded", new RoutedEventArgs());
             if (Navigated != null)
             {
-                Navigated(this, new NavigationEventArgs(page, source));
+                Navigated(this, new NavigationEventArgs(page));
             }
         }
     }
