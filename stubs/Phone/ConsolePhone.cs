@@ -109,11 +109,16 @@ namespace PhoneStandIn
             {
                 CancelEventArgs args = new CancelEventArgs();
                 Device.Raise(Page, "BackKeyPress", args);
-                if (!args.Cancel && Device.Frame.CanGoBack)
+                if (args.Cancel)
+                {
+                    return;
+                }
+
+                if (Device.Frame.CanGoBack)
                 {
                     Device.Frame.GoBack();
                 }
-                else if (!args.Cancel)
+                else
                 {
                     CloseApp();
                 }
