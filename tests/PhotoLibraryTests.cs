@@ -45,13 +45,13 @@ namespace PhotoTouch.Tests
         [Fact]
         public void RgbToHsvAndBackReturnsTheColours()
         {
-            FloatColor[] image = { Rgb(128, 128, 128), Rgb(255, 0, 0), Rgb(40, 200, 120) };
+            FloatColor[] image = { Rgb(128, 128, 128), Rgb(255, 0, 0), Rgb(40, 200, 120), Rgb(200, 50, 100) };
 
-            new RGBToHSVConverter().Transform(image, 3, 1);
-            Assert.Equal(new[] { 0f, 0f, 128f, 0f, 1f, 255f, 2.5f, 0.8f, 200f }, image.SelectMany(c => new[] { c.X, c.Y, c.Z }), new Tolerance());
+            new RGBToHSVConverter().Transform(image, 4, 1);
+            Assert.Equal(new[] { 0f, 0f, 128f, 0f, 1f, 255f, 2.5f, 0.8f, 200f, 17f / 3, 0.75f, 200f }, image.SelectMany(c => new[] { c.X, c.Y, c.Z }), new Tolerance());
 
-            new HSVToRGBConverter().Transform(image, 3, 1);
-            Assert.Equal(new[] { 128f, 128f, 128f, 255f, 0f, 0f, 40f, 200f, 120f }, image.SelectMany(c => new[] { c.X, c.Y, c.Z }), new Tolerance());
+            new HSVToRGBConverter().Transform(image, 4, 1);
+            Assert.Equal(new[] { 128f, 128f, 128f, 255f, 0f, 0f, 40f, 200f, 120f, 200f, 50f, 100f }, image.SelectMany(c => new[] { c.X, c.Y, c.Z }), new Tolerance());
         }
 
         private class Tolerance : System.Collections.Generic.IEqualityComparer<float>

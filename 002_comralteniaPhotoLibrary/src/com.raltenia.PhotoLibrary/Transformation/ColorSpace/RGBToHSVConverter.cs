@@ -38,7 +38,7 @@ namespace RalteNia.PhotoLibrary.Transformation.ColorSpace
                     if (temp > 0)
                     {
                         h = (RGBConvertTable[(majorIndex + 1) % 3] - RGBConvertTable[(majorIndex + 2) % 3]) / temp + 2 * majorIndex;
-                        h %= 6;
+                        h = (h + 6) % 6;
                         s = temp / v;
                     }
                     else
