@@ -150,5 +150,27 @@ namespace PhotoTouch.Tests
             Assert.False(((MainViewModel)next.Page.DataContext).Denoise);
             Assert.Equal("Rauschen", UiText(next));
         }
+
+        [Fact]
+        public void ProcessingTombstonedGoesOnWhenActivatedAndGoesBackToMainView()
+        {
+            string library = Pictures.Library(Pictures.Make(30, 20, (x, y) => 0x808080), Pictures.Make(30, 20, (x, y) => 0x404040));
+            ConsolePhone phone = Phones.Start(library, true);
+            phone.Do("ChooseImages");
+            phone.Do("wait");
+            phone.Do("Thumbnails[0].Data.PT1.Selected=true");
+            phone.Do("Thumbnails[0].Data.PT2.Selected=true");
+            phone.Do("ConfirmPictures");
+            phone.Do("ProcessImages");
+
+            phone.Do("deactivate");
+            phone.Do("activate");
+            phone.Do("wait");
+            Assert.Equal(ProcessingViewModel.ProcessingControlDone, ((ProcessingViewModel)phone.Page.DataContext).MainControlName);
+            Assert.Equal(2, Directory.GetFiles(library, "pic?_TOUCHED_*.jpg").Length);
+
+            phone.Do("GoBack");
+            Assert.IsType<MainView>(phone.Page);
+        }
     }
 }

@@ -24,6 +24,7 @@ namespace PhoneStandIn
         private readonly Func<Application> createApp;
         private readonly TextWriter output;
         private Uri tombstonedPage;
+        private IEnumerable<Uri> tombstonedBackStack;
 
         public ConsolePhone(Func<Application> createApp, TextWriter output)
         {
@@ -64,6 +65,11 @@ namespace PhoneStandIn
             else
             {
                 Dispatcher.Invoke(() => Act(line.Trim()));
+                if (line.Trim() == "deactivate")
+                {
+                    // The tombstoned app's background work in flight ends before the phone goes on.
+                    Dispatcher.WaitIdle();
+                }
             }
 
             return Running;
@@ -131,6 +137,8 @@ namespace PhoneStandIn
             {
                 Device.Raise(PhoneApplicationService.Current, "Deactivated", new DeactivatedEventArgs());
                 tombstonedPage = Device.Frame.CurrentSource;
+                tombstonedBackStack = Device.Frame.BackStack;
+                Dispatcher.EndRun();
                 CultureInfo.CurrentUICulture = CultureInfo.InstalledUICulture;
                 output.WriteLine("(tombstoned)");
             }
@@ -140,6 +148,7 @@ namespace PhoneStandIn
                 tombstonedPage = null;
                 Create();
                 Device.Raise(PhoneApplicationService.Current, "Activated", new ActivatedEventArgs());
+                Device.Frame.BackStack = tombstonedBackStack;
                 Device.Frame.Navigate(page);
             }
             else if (line.Contains('='))

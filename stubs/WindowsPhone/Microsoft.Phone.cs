@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
@@ -69,12 +70,32 @@ namespace Microsoft.Phone.Controls
             get { return backStack.Count > 0; }
         }
 
+        /// <summary>
+        /// The sources of the pages below the current one, the nearest first. The phone keeps them while the app
+        /// is tombstoned and sets them again when it activates the app; a page set so is created when Back reaches it.
+        /// </summary>
+        public IEnumerable<Uri> BackStack
+        {
+            get
+            {
+                return backStack.Select(entry => entry.Key).ToList();
+            }
+
+            set
+            {
+                backStack.Clear();
+                foreach (Uri source in value.Reverse())
+                {
+                    backStack.Push(new KeyValuePair<Uri, object>(source, null));
+                }
+            }
+        }
+
         /// <summary>Creates the page whose XAML is at the URI's path and shows it.</summary>
         public bool Navigate(Uri source)
         {
-            Assembly app = Application.Current.GetType().Assembly;
-            XElement xaml = XamlLoader.Open(app, source.OriginalString);
-            if (xaml == null)
+            object page = Create(source);
+            if (page == null)
             {
                 if (NavigationFailed != null)
                 {
@@ -84,7 +105,6 @@ namespace Microsoft.Phone.Controls
                 return false;
             }
 
-            object page = Activator.CreateInstance(app.GetType(XamlLoader.ClassOf(xaml), true));
             if (Content != null)
             {
                 backStack.Push(new KeyValuePair<Uri, object>(CurrentSource, Content));
@@ -97,7 +117,14 @@ namespace Microsoft.Phone.Controls
         public void GoBack()
         {
             KeyValuePair<Uri, object> previous = backStack.Pop();
-            Show(previous.Key, previous.Value);
+            Show(previous.Key, previous.Value ?? Create(previous.Key));
+        }
+
+        private static object Create(Uri source)
+        {
+            Assembly app = Application.Current.GetType().Assembly;
+            XElement xaml = XamlLoader.Open(app, source.OriginalString);
+            return xaml == null ? null : Activator.CreateInstance(app.GetType(XamlLoader.ClassOf(xaml), true));
         }
 
         private void Show(Uri source, object page)

@@ -235,9 +235,11 @@ namespace PhoneStandIn
         private readonly Thread thread;
         private int pending;
         private Exception failure;
+        private Lifetime lifetime;
 
         public Dispatcher()
         {
+            lifetime = new Lifetime(this);
             thread = new Thread(Run);
             thread.IsBackground = true;
             thread.Start();
@@ -309,6 +311,17 @@ namespace PhoneStandIn
             ThrowFailure();
         }
 
+        /// <summary>
+        /// Ends the app's run, as tombstoning does: nothing that the app started before comes back to the UI thread.
+        /// Called on the UI thread.
+        /// </summary>
+        public void EndRun()
+        {
+            lifetime.Ended = true;
+            lifetime = new Lifetime(this);
+            SetSynchronizationContext(lifetime);
+        }
+
         /// <summary>Waits until nothing posted to the UI thread and no background work is left.</summary>
         public void WaitIdle()
         {
@@ -325,7 +338,7 @@ namespace PhoneStandIn
 
         private void Run()
         {
-            SetSynchronizationContext(this);
+            SetSynchronizationContext(lifetime);
             foreach (Action action in queue.GetConsumingEnumerable())
             {
                 try
@@ -348,6 +361,40 @@ namespace PhoneStandIn
             if (e != null)
             {
                 ExceptionDispatchInfo.Capture(e).Throw();
+            }
+        }
+
+        /// <summary>The UI thread's context for one run of the app: the app's background work comes back through it.</summary>
+        private class Lifetime : SynchronizationContext
+        {
+            private readonly Dispatcher dispatcher;
+
+            public Lifetime(Dispatcher dispatcher)
+            {
+                this.dispatcher = dispatcher;
+            }
+
+            public bool Ended { get; set; }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                dispatcher.Post(s =>
+                {
+                    if (!Ended)
+                    {
+                        d(s);
+                    }
+                }, state);
+            }
+
+            public override void OperationStarted()
+            {
+                dispatcher.OperationStarted();
+            }
+
+            public override void OperationCompleted()
+            {
+                dispatcher.OperationCompleted();
             }
         }
     }

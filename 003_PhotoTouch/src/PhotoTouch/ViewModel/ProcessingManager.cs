@@ -398,6 +398,7 @@ namespace RalteNia.PhotoTouch.Model
             if (PhoneApplicationService.Current.State.ContainsKey(StateKeyProcessingState))
             {
                 this.ProcessingState = SilverlightSerializer.Deserialize<ProcessingState>(PhoneApplicationService.Current.State[StateKeyProcessingState] as byte[]);
+                this.ProcessingState.ProcessingStarted = false;
             }
 
             if (PhoneApplicationService.Current.State.ContainsKey(StateKeyConfigurationState))
