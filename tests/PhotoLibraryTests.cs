@@ -75,6 +75,10 @@ namespace PhotoTouch.Tests
             new HSVHistogramStretch().Transform(image, 3, 1);
 
             Assert.Equal(new[] { 0f, 127.5f, 255f }, image.Select(c => c.Z));
+
+            FloatColor[] solid = Values(80, 80, 80);
+            new HSVHistogramStretch().Transform(solid, 3, 1);
+            Assert.Equal(new[] { 80f, 80f, 80f }, solid.Select(c => c.Z));
         }
 
         [Fact]
@@ -88,6 +92,13 @@ namespace PhotoTouch.Tests
 
             Assert.Equal(new[] { 0f, 85f, 255f, 255f }, value.Select(c => c.Z));
             Assert.Equal(new[] { 0f, 85f, 255f }, new[] { rgb[0].Y, rgb[1].X, rgb[2].Z });
+
+            FloatColor[] solidValue = Values(90, 90);
+            FloatColor[] solidRed = { Rgb(200, 10, 30), Rgb(200, 20, 40) };
+            new HSVHistogramEqualize().Transform(solidValue, 2, 1);
+            new RGBHistogramEqualize().Transform(solidRed, 2, 1);
+            Assert.Equal(new[] { 90f, 90f }, solidValue.Select(c => c.Z));
+            Assert.Equal(new[] { 200f, 0f, 0f, 200f, 255f, 255f }, solidRed.SelectMany(c => new[] { c.X, c.Y, c.Z }));
         }
 
         [Fact]
@@ -99,6 +110,10 @@ namespace PhotoTouch.Tests
 
             Assert.Equal(10f, image[10].X);
             Assert.Equal(10f, image[10].Z);
+
+            FloatColor[] solidRed = { Rgb(200, 10, 30), Rgb(200, 20, 40) };
+            new RGBHistogramStretch().Transform(solidRed, 2, 1);
+            Assert.Equal(new[] { 200f, 0f, 0f, 200f, 255f, 255f }, solidRed.SelectMany(c => new[] { c.X, c.Y, c.Z }));
         }
 
         [Fact]
@@ -121,9 +136,10 @@ namespace PhotoTouch.Tests
 
             new GaussianDenoise().Transform(image, 5, 5);
 
-            Assert.InRange(image[12].X, 40f, 50f);
+            Assert.Equal(40f, image[12].X);
             Assert.Equal(10f, image[6].Y);
-            Assert.True(image[13].Z > 0);
+            Assert.Equal(20f, image[13].Z);
+            Assert.Equal(10f, image[18].Y);
             Assert.All(new[] { 0, 1, 2, 3, 4, 5, 9, 10, 14, 15, 19, 20, 21, 22, 23, 24 }, i => Assert.Equal(0f, image[i].X));
         }
 

@@ -34,6 +34,8 @@ namespace RalteNia.PhotoLibrary.Transformation.Histogram
                     valueConvertTable[i] = 0;
                 else if (i > highest)
                     valueConvertTable[i] = 255;
+                else if (highest == lowected)
+                    valueConvertTable[i] = i;
                 else
                     valueConvertTable[i] = (255f * (i - lowected)) / (highest - lowected);
             }

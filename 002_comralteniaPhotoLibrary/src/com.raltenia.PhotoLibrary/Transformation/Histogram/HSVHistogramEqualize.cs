@@ -28,7 +28,10 @@ namespace RalteNia.PhotoLibrary.Transformation.Histogram
 
             for (int i = 0; i < 256; ++i)
             {
-                valueConvertTable[i] = (255 * (cumulatedHistogram[i] - cumulatedHistogram[firstNonZero])) / (totalLength - cumulatedHistogram[firstNonZero]);
+                if (totalLength == cumulatedHistogram[firstNonZero])
+                    valueConvertTable[i] = i;
+                else
+                    valueConvertTable[i] = (255 * (cumulatedHistogram[i] - cumulatedHistogram[firstNonZero])) / (totalLength - cumulatedHistogram[firstNonZero]);
             }
 
             for (int i = 0; i < totalLength; ++i)

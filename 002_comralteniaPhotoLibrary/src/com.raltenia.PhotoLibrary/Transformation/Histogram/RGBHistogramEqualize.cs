@@ -35,7 +35,10 @@ namespace RalteNia.PhotoLibrary.Transformation.Histogram
 
                 for (int i = 0; i < 256; ++i)
                 {
-                    valueConvertTable[componentIndex][i] = (255 * (cumulatedHistogram[componentIndex][i] - cumulatedHistogram[componentIndex][firstNonZero[componentIndex]])) / (totalLength - cumulatedHistogram[componentIndex][firstNonZero[componentIndex]]);
+                    if (totalLength == cumulatedHistogram[componentIndex][firstNonZero[componentIndex]])
+                        valueConvertTable[componentIndex][i] = i;
+                    else
+                        valueConvertTable[componentIndex][i] = (255 * (cumulatedHistogram[componentIndex][i] - cumulatedHistogram[componentIndex][firstNonZero[componentIndex]])) / (totalLength - cumulatedHistogram[componentIndex][firstNonZero[componentIndex]]);
                 }
             }
             

@@ -50,6 +50,8 @@ namespace RalteNia.PhotoLibrary.Transformation.Histogram
                         valueConvertTable[componentIndex][i] = 0;
                     else if (i > highest[componentIndex])
                         valueConvertTable[componentIndex][i] = 255;
+                    else if (highest[componentIndex] == lowest[componentIndex])
+                        valueConvertTable[componentIndex][i] = i;
                     else
                         valueConvertTable[componentIndex][i] = (255f * (i - lowest[componentIndex])) / (highest[componentIndex] - lowest[componentIndex]);
                 }

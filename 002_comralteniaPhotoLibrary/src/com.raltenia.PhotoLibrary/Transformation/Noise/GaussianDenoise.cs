@@ -11,6 +11,9 @@ namespace RalteNia.PhotoLibrary.Transformation.Noise
 
             float accX, accY, accZ;
 
+            // the blur reads the pixels as they were before it
+            FloatColor[] source = (FloatColor[])image.Clone();
+
             int currentRow = 0;
             int nextRow = width;
 
@@ -28,50 +31,50 @@ namespace RalteNia.PhotoLibrary.Transformation.Noise
                     FloatColor color = new FloatColor();
 
                     // the first row
-                    color = image[prevRow + i - 1];
+                    color = source[prevRow + i - 1];
                     accX += 1 * color.X;
                     accY += 1 * color.Y;
                     accZ += 1 * color.Z;
 
-                    color = image[prevRow + i];
+                    color = source[prevRow + i];
                     accX += 2 * color.X;
                     accY += 2 * color.Y;
                     accZ += 2 * color.Z;
 
-                    color = image[prevRow + i + 1];
+                    color = source[prevRow + i + 1];
                     accX += 1 * color.X;
                     accY += 1 * color.Y;
                     accZ += 1 * color.Z;
 
 
                     // the second row
-                    color = image[currentRow + i - 1];
+                    color = source[currentRow + i - 1];
                     accX += 2 * color.X;
                     accY += 2 * color.Y;
                     accZ += 2 * color.Z;
 
-                    color = image[currentRow + i];
+                    color = source[currentRow + i];
                     accX += 4 * color.X;
                     accY += 4 * color.Y;
                     accZ += 4 * color.Z;
 
-                    color = image[currentRow + i + 1];
+                    color = source[currentRow + i + 1];
                     accX += 2 * color.X;
                     accY += 2 * color.Y;
                     accZ += 2 * color.Z;
 
                     // the third row
-                    color = image[nextRow + i - 1];
+                    color = source[nextRow + i - 1];
                     accX += 1 * color.X;
                     accY += 1 * color.Y;
                     accZ += 1 * color.Z;
 
-                    color = image[nextRow + i];
+                    color = source[nextRow + i];
                     accX += 2 * color.X;
                     accY += 2 * color.Y;
                     accZ += 2 * color.Z;
 
-                    color = image[nextRow + i + 1];
+                    color = source[nextRow + i + 1];
                     accX += 1 * color.X;
                     accY += 1 * color.Y;
                     accZ += 1 * color.Z;
