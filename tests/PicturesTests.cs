@@ -50,6 +50,7 @@ namespace PhotoTouch.Tests
             phone.Do("Thumbnails[1].Data.PT1.Selected=true");
             Assert.True(choose.HasSelectedPictures);
             phone.Do("ConfirmPictures");
+            Assert.False(choose.HasSelectedPictures);
 
             Assert.True(((MainViewModel)Assert.IsType<MainView>(phone.Page).DataContext).CanProcessImages);
             Assert.Equal(new[] { "pic1.jpg", "pic3.jpg" }, Phones.App.ProcessingManager.ProcessingState.PictureDescriptors.Select(p => p.Name));

@@ -110,6 +110,21 @@ namespace PhotoTouch.Tests
         }
 
         [Fact]
+        public void APictureThatCannotBeSavedIsSkipped()
+        {
+            WriteableBitmap picture = Pictures.Make(300, 200, (x, y) => 0xC0C0C0);
+            string library = Pictures.Library(picture, picture);
+            ConsolePhone phone = StartWithChosen(library, "pic0.jpg", "pic1.jpg");
+            Directory.CreateDirectory(Path.Combine(library, "pic0" + Suffix));
+
+            phone.Do("ProcessImages");
+            phone.Do("wait");
+
+            Assert.True(File.Exists(Path.Combine(library, "pic1" + Suffix)));
+            Assert.Equal(ProcessingViewModel.ProcessingControlDone, MainControlName(phone));
+        }
+
+        [Fact]
         public void PictureNameToBrushConverterMarksTouchedPictures()
         {
             Brush normal = new SolidColorBrush(Colors.Black), touched = new SolidColorBrush(Colors.Yellow), today = new SolidColorBrush(Colors.Red);

@@ -47,6 +47,7 @@ namespace RalteNia.PhotoTouch.View
 
         public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
+            todaySuffix = touched + DateTime.Now.ToString("yyyyMMdd");
             var name = Path.GetFileNameWithoutExtension(value as string);
             if (name.Length > todaySuffix.Length)
             {

@@ -101,7 +101,7 @@ namespace RalteNia.PhotoTouch.ViewModel
 
         public bool HasSelectedPictures
         {
-            get { return InnerThumbnails.Where(thumbnail => thumbnail.Selected).Select(thumbnail => thumbnail.Picture).Count() > 0; }
+            get { return InnerThumbnails != null && InnerThumbnails.Where(thumbnail => thumbnail.Selected).Select(thumbnail => thumbnail.Picture).Count() > 0; }
         }
 
         public ChooseImagesViewModel(PictureFileManager imageFileManager, ProcessingState processingState, NavigationManager navigationManager)

@@ -351,15 +351,31 @@ namespace RalteNia.PhotoTouch.Model
         private void IOThread_DoWork(object sender, DoWorkEventArgs e)
         {
             ProcessingPictureData imageData = e.Argument as ProcessingPictureData;
-            this.ImageIOHandler.SaveImage(imageData);
+            try
+            {
+                this.ImageIOHandler.SaveImage(imageData);
+            }
+            catch (Exception)
+            {
+                // A picture that can't be saved is skipped, as one that is no longer in the library.
+            }
+
             e.Result = imageData;
         }
 
         private void ImageProcessingThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             PictureProcessingThreadParams argument = e.Result as PictureProcessingThreadParams;
-            this.ImageProcessing.DoWorkInUIThread(argument);
-            this.QueueSavePicture(argument.ImageData);
+            if (argument.ImageData.Image != null)
+            {
+                this.ImageProcessing.DoWorkInUIThread(argument);
+                this.QueueSavePicture(argument.ImageData);
+            }
+            else
+            {
+                this.RemoveProcessed(argument.ImageData.PictureDescriptor);
+            }
+
             this.MemoryCache.ReleaseAllocatedMemory(argument.AllocatedMemory);
 
             lock (this)
@@ -378,7 +394,16 @@ namespace RalteNia.PhotoTouch.Model
             }
 
             PictureProcessingThreadParams argument = e.Argument as PictureProcessingThreadParams;
-            this.ImageProcessing.DoWork(argument);
+            try
+            {
+                this.ImageProcessing.DoWork(argument);
+            }
+            catch (Exception)
+            {
+                // A picture that can't be processed is not saved: it is skipped.
+                argument.ImageData.Image = null;
+            }
+
             e.Result = argument;
         }
 

@@ -497,6 +497,8 @@ namespace RalteNia.PhotoTouch.ViewModel
 				ProcessingState.PicturesToProcessSet -= ProcessingState_PictureStatesChanged;
 				ProcessingState.PictureProcessed -= ProcessingState_PictureStatesChanged;
 			}
+
+			ConfigurationState.ChosenFrameChanged -= ConfigurationState_ChosenFrameChanged;
         }
 
 		#endregion

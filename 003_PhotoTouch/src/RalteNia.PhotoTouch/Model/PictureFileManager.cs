@@ -57,7 +57,10 @@ namespace RalteNia.PhotoTouch.Model
                 if (originalPicture != null)
                 {
                     var originalImage = new System.Windows.Media.Imaging.BitmapImage();
-                    originalImage.SetSource(originalPicture.GetImage());
+                    using (Stream imageStream = originalPicture.GetImage())
+                    {
+                        originalImage.SetSource(imageStream);
+                    }
 
                     bitmap = new WriteableBitmap(originalImage);
                 }

@@ -43,6 +43,7 @@ namespace RalteNia.PhotoTouch.Model
 
         public void SaveImage(ProcessingPictureData imageData)
         {
+            FileNameSuffix = "_TOUCHED_" + DateTime.Now.ToString("yyyyMMdd") + ".jpg";
             var fileName = Path.GetFileNameWithoutExtension(imageData.PictureDescriptor.Name) + FileNameSuffix;
             ImageFileManager.SavePicture(imageData.Image, fileName);
         }
