@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Interactivity;
 using System.Windows.Media;
@@ -114,6 +115,13 @@ namespace PhotoTouch.Tests
             Assert.Equal(-1, source.IndexOf(null));
         }
 
+        private class Album
+        {
+            public string[] Names { get; set; }
+
+            public ObservableCollection<int> Sizes { get; set; }
+        }
+
         [Fact]
         public void SilverlightSerializerRoundTripsTheStates()
         {
@@ -132,6 +140,10 @@ namespace PhotoTouch.Tests
             Assert.Equal(7, configurationBack.ChosenFrame);
             Assert.True(configurationBack.IncreaseContrast);
             Assert.Null(configurationBack.FrameDescription);
+
+            Album album = SilverlightSerializer.Deserialize<Album>(SilverlightSerializer.Serialize(new Album { Names = new[] { "a", "b" }, Sizes = new ObservableCollection<int> { 3 } }));
+            Assert.Equal(new[] { "a", "b" }, album.Names);
+            Assert.Equal(new[] { 3 }, album.Sizes);
         }
     }
 }

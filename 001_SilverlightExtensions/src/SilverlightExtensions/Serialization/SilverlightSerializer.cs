@@ -9,7 +9,8 @@ namespace RalteNia.SilverlightExtensions.Serialization
 {
     /// <summary>
     /// Serializes an object's public read/write properties to bytes and back: bools, ints, strings, dates,
-    /// lists and objects made of these. Each property is stored under its name.
+    /// lists, arrays and other collections, and objects made of these. Each property is stored under its name.
+    /// A list comes back as the property's own collection type, or as a List for an interface.
     /// </summary>
     public static class SilverlightSerializer
     {
@@ -122,11 +123,18 @@ namespace RalteNia.SilverlightExtensions.Serialization
                 case Kind.Date:
                     return new DateTime(reader.ReadInt64(), (DateTimeKind)reader.ReadInt32());
                 case Kind.List:
-                    Type itemType = type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
-                    IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+                    Type itemType = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
+                    IList list = (IList)Activator.CreateInstance(!type.IsArray && !type.IsAbstract && typeof(IList).IsAssignableFrom(type) ? type : typeof(List<>).MakeGenericType(itemType));
                     for (int count = reader.ReadInt32(); count > 0; count--)
                     {
                         list.Add(Read(reader, itemType));
+                    }
+
+                    if (type.IsArray)
+                    {
+                        Array array = Array.CreateInstance(itemType, list.Count);
+                        list.CopyTo(array, 0);
+                        return array;
                     }
 
                     return list;
