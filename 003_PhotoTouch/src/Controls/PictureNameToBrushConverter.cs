@@ -18,7 +18,6 @@ namespace RalteNia.PhotoTouch.View
         
         public PictureNameToBrushConverter()
         {
-            todaySuffix = touched + DateTime.Now.ToString("yyyyMMdd");
         }
         #endregion
 

@@ -24,7 +24,6 @@ namespace RalteNia.PhotoTouch.Model
         
         public PictureIOHandler(PictureFileManager imageFileManager)
         {
-            FileNameSuffix = "_TOUCHED_" + DateTime.Now.ToString("yyyyMMdd") + ".jpg";
             ImageFileManager = imageFileManager;
         }
         #endregion
