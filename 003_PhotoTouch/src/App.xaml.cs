@@ -66,7 +66,7 @@ namespace RalteNia.PhotoTouch
 
         private void Application_Activated(object sender, ActivatedEventArgs e)
         {
-            this.ProcessingManager.LoadTomstonedProcessingState();
+            this.ProcessingManager.LoadTombstonedProcessingState();
         }
 
         private void Application_Deactivated(object sender, DeactivatedEventArgs e)

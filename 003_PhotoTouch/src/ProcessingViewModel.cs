@@ -83,9 +83,9 @@ namespace RalteNia.PhotoTouch.ViewModel.Processing
         {
             get
             {
-                if (checkBackNavigatoin == null)
+                if (checkBackNavigation == null)
                 {
-                    checkBackNavigatoin = new RelayCommand<CancelEventArgs>(args => {
+                    checkBackNavigation = new RelayCommand<CancelEventArgs>(args => {
                         // We Use this check to prevent the message box when we stay, when the processing is done and the user presses back
                         if (MainControlName != ProcessingControlDone)
                         {
@@ -112,11 +112,11 @@ namespace RalteNia.PhotoTouch.ViewModel.Processing
                     });
                 }
 
-                return checkBackNavigatoin;
+                return checkBackNavigation;
             }
         }
 
-        private ICommand checkBackNavigatoin;
+        private ICommand checkBackNavigation;
         #endregion
 
         #region Helpers

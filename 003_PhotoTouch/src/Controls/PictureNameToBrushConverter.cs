@@ -58,8 +58,8 @@ namespace RalteNia.PhotoTouch.View
                 if (name.StartsWith(touched))
                 {
                     name = name.Substring(name.Length - 8);
-                    int tempNumber;
-                    if (int.TryParse(name, out tempNumber))
+                    int touchedDate;
+                    if (int.TryParse(name, out touchedDate))
                     {
                         return TouchedBrush;
                     }

@@ -94,11 +94,11 @@ namespace RalteNia.PhotoTouch.Model
 
         #region Constructors
 
-        public ProcessingManager(PictureFileManager imageFileManager, LocalizableStringsProvider localizableStringsProvider, TrialManager traialManager)
+        public ProcessingManager(PictureFileManager imageFileManager, LocalizableStringsProvider localizableStringsProvider, TrialManager trialManager)
         {
             this.ImageFileManager = imageFileManager;
             this.LocalizableStringsProvider = localizableStringsProvider;
-            this.TrialManager = traialManager;
+            this.TrialManager = trialManager;
 
             this.Storage = IsolatedStorageFile.GetUserStoreForApplication();
 
@@ -252,9 +252,9 @@ namespace RalteNia.PhotoTouch.Model
                 if (this.SavePictureQueue.Count > 0)
                 {
                     long freeSpace = this.Storage.AvailableFreeSpace;
-                    long availableSpace = SavePictureQueue[0].Image.Pixels.Length / 3;
+                    long requiredSpace = SavePictureQueue[0].Image.Pixels.Length / 3;
 
-                    if (freeSpace > availableSpace)
+                    if (freeSpace > requiredSpace)
                     {
                         this.IOThread.RunWorkerAsync(SavePictureQueue[0]);
                     }
@@ -418,7 +418,7 @@ namespace RalteNia.PhotoTouch.Model
             PhoneApplicationService.Current.State[StateKeyCurrentUICultureName] = this.CurrentUICultureName;
         }
 
-        public void LoadTomstonedProcessingState()
+        public void LoadTombstonedProcessingState()
         {
             if (PhoneApplicationService.Current.State.ContainsKey(StateKeyProcessingState))
             {

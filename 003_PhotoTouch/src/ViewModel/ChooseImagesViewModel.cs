@@ -149,10 +149,10 @@ namespace RalteNia.PhotoTouch.ViewModel
                         
             e.Result = new VirtualizedDataSource<ThreePictureThumbnail>(threePictureThumbnails);
 
-            int milisecondsToSleep = 600 - (int)(DateTime.Now - startTime).TotalMilliseconds;
-            if (milisecondsToSleep > 0)
+            int millisecondsToSleep = 600 - (int)(DateTime.Now - startTime).TotalMilliseconds;
+            if (millisecondsToSleep > 0)
             {
-                Thread.Sleep(milisecondsToSleep);
+                Thread.Sleep(millisecondsToSleep);
             }
         }
 

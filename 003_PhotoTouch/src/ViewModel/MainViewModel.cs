@@ -18,13 +18,13 @@ namespace RalteNia.PhotoTouch.ViewModel
 		#region Constructors
 
 		public MainViewModel(ConfigurationState configurationState, ProcessingState processingState,
-			ProcessingManager processingManager, NavigationManager navigatoinManager,
+			ProcessingManager processingManager, NavigationManager navigationManager,
 			TrialManager trialManager)
 		{
 			ConfigurationState = configurationState;
 			ProcessingState = processingState;
 			ProcessingManager = processingManager;
-			NavigationManager = navigatoinManager;
+			NavigationManager = navigationManager;
 			TrialManager = trialManager;
 
 			ProcessingState.PicturesToProcessSet += ProcessingState_PictureStatesChanged;

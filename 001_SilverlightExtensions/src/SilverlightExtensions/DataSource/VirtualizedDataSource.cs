@@ -14,14 +14,14 @@ namespace RalteNia.SilverlightExtensions.DataSource
         {
             Count = data.Count;
 
-            IList<DataItem<T>> dataItem = new List<DataItem<T>>();
+            IList<DataItem<T>> dataItems = new List<DataItem<T>>();
 
             for (int i = 0; i < data.Count; i++)
             {
-                dataItem.Add(new DataItem<T>(i, data[i]));
+                dataItems.Add(new DataItem<T>(i, data[i]));
             }
 
-            DataArray  = dataItem.ToArray();
+            DataArray  = dataItems.ToArray();
         }
 
         public int Count { get; private set; }

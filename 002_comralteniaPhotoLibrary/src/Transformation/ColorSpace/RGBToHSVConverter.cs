@@ -7,7 +7,7 @@ namespace RalteNia.PhotoLibrary.Transformation.ColorSpace
         public void Transform(FloatColor[] image, int width, int height)
         {
             int totalLength = width * height;
-            float h, s, v, temp;
+            float h, s, v, chroma;
             int majorIndex, minorIndex;
 
             float[] RGBConvertTable = new float[3];
@@ -34,12 +34,12 @@ namespace RalteNia.PhotoLibrary.Transformation.ColorSpace
                 else
                 {
                     v = RGBConvertTable[majorIndex];
-                    temp = v - RGBConvertTable[minorIndex];
-                    if (temp > 0)
+                    chroma = v - RGBConvertTable[minorIndex];
+                    if (chroma > 0)
                     {
-                        h = (RGBConvertTable[(majorIndex + 1) % 3] - RGBConvertTable[(majorIndex + 2) % 3]) / temp + 2 * majorIndex;
+                        h = (RGBConvertTable[(majorIndex + 1) % 3] - RGBConvertTable[(majorIndex + 2) % 3]) / chroma + 2 * majorIndex;
                         h = (h + 6) % 6;
-                        s = temp / v;
+                        s = chroma / v;
                     }
                     else
                         h = s = 0;

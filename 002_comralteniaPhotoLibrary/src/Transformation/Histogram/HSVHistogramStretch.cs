@@ -14,15 +14,15 @@ namespace RalteNia.PhotoLibrary.Transformation.Histogram
 
             int pixelsCountThreshold = totalLength / 25600;
 
-            int lowected = -1;
+            int lowest = -1;
             int highest = -1;
 
             for (int i = 0; i < 256; ++i)
             {
                 if (histogram[i] > pixelsCountThreshold)
                 {
-                    if (lowected == -1)
-                        lowected = i;
+                    if (lowest == -1)
+                        lowest = i;
                     highest = i;
                 }
             }
@@ -30,14 +30,14 @@ namespace RalteNia.PhotoLibrary.Transformation.Histogram
             float[] valueConvertTable = new float[256];
             for (int i = 0; i < 256; ++i)
             {
-                if (i < lowected)
+                if (i < lowest)
                     valueConvertTable[i] = 0;
                 else if (i > highest)
                     valueConvertTable[i] = 255;
-                else if (highest == lowected)
+                else if (highest == lowest)
                     valueConvertTable[i] = i;
                 else
-                    valueConvertTable[i] = (255f * (i - lowected)) / (highest - lowected);
+                    valueConvertTable[i] = (255f * (i - lowest)) / (highest - lowest);
             }
 
             for (int i = 0; i < totalLength; ++i)
