@@ -35,9 +35,7 @@ namespace RalteNia.PhotoTouch.Model
                 }
             }
 
-            allocatedMemory = CreateFloatMatrix(width, height);
-            
-            return allocatedMemory;
+            return CreateFloatMatrix(width, height);
         }
 
         public void ReleaseAllocatedMemory(FloatColor[] allocatedMemory)
@@ -58,8 +56,7 @@ namespace RalteNia.PhotoTouch.Model
 
         private FloatColor[] CreateFloatMatrix(int width, int height)
         {
-            FloatColor[] floatMatrix = new FloatColor[width * height];
-            return floatMatrix;
+            return new FloatColor[width * height];
         }
 
         private static object syncObject = new object();

@@ -1,7 +1,6 @@
 namespace RalteNia.PhotoTouch.Model
 {
     using System.Collections.Generic;
-    using System.Windows.Media.Imaging;
     using RalteNia.PhotoLibrary.Color;
     using RalteNia.PhotoLibrary.Frame;
     using RalteNia.PhotoLibrary.Image;
@@ -19,7 +18,7 @@ namespace RalteNia.PhotoTouch.Model
 
                 foreach (ITransformation transformation in argument.Transformations)
                 {
-                    transformation.Transform(argument.AllocatedMemory, ((BitmapSource)argument.ImageData.Image).PixelWidth, ((BitmapSource)argument.ImageData.Image).PixelHeight); 
+                    transformation.Transform(argument.AllocatedMemory, argument.ImageData.Image.PixelWidth, argument.ImageData.Image.PixelHeight); 
                 }
 
                 this.dataTypeConverter.ConvertRGBMatrixToImage(argument.AllocatedMemory, argument.ImageData.Image);

@@ -6,7 +6,6 @@ namespace RalteNia.PhotoTouch.Model
     using System.Globalization;
     using System.IO.IsolatedStorage;
     using System.Threading;
-    using System.Windows.Media.Imaging;
     using Microsoft.Phone.Shell;
     using RalteNia.PhotoLibrary.Color;
     using RalteNia.PhotoLibrary.Transformation;
@@ -291,7 +290,7 @@ namespace RalteNia.PhotoTouch.Model
             {
                 ProcessingPictureData imageData = this.AutomaticTransformationQueue[0];
                 this.AutomaticTransformationQueue.RemoveAt(0);
-                FloatColor[] allocatedMemory = this.MemoryCache.GetAllocatedMemory(((BitmapSource)imageData.Image).PixelWidth, ((BitmapSource)imageData.Image).PixelHeight);
+                FloatColor[] allocatedMemory = this.MemoryCache.GetAllocatedMemory(imageData.Image.PixelWidth, imageData.Image.PixelHeight);
                 this.ImageProcessingThread.RunWorkerAsync(new PictureProcessingThreadParams(imageData, allocatedMemory, this.Transformations, this.FrameCreator, this.FrameDescription));
             }
         }

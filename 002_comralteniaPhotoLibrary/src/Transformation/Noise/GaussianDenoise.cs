@@ -28,7 +28,7 @@ namespace RalteNia.PhotoLibrary.Transformation.Noise
                     accY = 0;
                     accZ = 0;
 
-                    FloatColor color = new FloatColor();
+                    FloatColor color;
 
                     // the first row
                     color = source[prevRow + i - 1];
