@@ -54,7 +54,7 @@ namespace RalteNia.PhotoTouch.View
                 {
                     return TouchedTodayBrush;
                 }
-                name = name.Substring(name.Length - 17);
+                name = name.Substring(name.Length - todaySuffix.Length);
                 if (name.StartsWith(touched))
                 {
                     name = name.Substring(name.Length - 8);

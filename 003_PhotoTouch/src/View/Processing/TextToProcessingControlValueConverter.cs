@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Data;
+using RalteNia.PhotoTouch.ViewModel.Processing;
 
 
 namespace RalteNia.PhotoTouch.View.Processing
@@ -29,9 +30,9 @@ namespace RalteNia.PhotoTouch.View.Processing
 			string text = value as string;
 			switch (text)
 			{
-				case "Progress":
+				case ProcessingViewModel.ProcessingControlProgress:
 					return ProcessingProgressControl;
-				case "Done":
+				case ProcessingViewModel.ProcessingControlDone:
 					return ProcessingDoneControl;
 			}
 			return null;
