@@ -9,8 +9,6 @@ namespace RalteNia.PhotoTouch.View
     {
         #region Fields
 
-        private string todaySuffix;
-
         private const string touched = "_TOUCHED_";
         #endregion
 
@@ -46,7 +44,7 @@ namespace RalteNia.PhotoTouch.View
 
         public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
-            todaySuffix = touched + DateTime.Now.ToString("yyyyMMdd");
+            var todaySuffix = touched + DateTime.Now.ToString("yyyyMMdd");
             var name = Path.GetFileNameWithoutExtension(value as string);
             if (name.Length > todaySuffix.Length)
             {

@@ -7,12 +7,6 @@ namespace RalteNia.PhotoTouch.Model
     {
         #region Properties
 
-        private string FileNameSuffix
-        {
-            get;
-            set;
-        }
-
         private PictureFileManager ImageFileManager
         {
             get;
@@ -42,8 +36,8 @@ namespace RalteNia.PhotoTouch.Model
 
         public void SaveImage(ProcessingPictureData imageData)
         {
-            FileNameSuffix = "_TOUCHED_" + DateTime.Now.ToString("yyyyMMdd") + ".jpg";
-            var fileName = Path.GetFileNameWithoutExtension(imageData.PictureDescriptor.Name) + FileNameSuffix;
+            var fileNameSuffix = "_TOUCHED_" + DateTime.Now.ToString("yyyyMMdd") + ".jpg";
+            var fileName = Path.GetFileNameWithoutExtension(imageData.PictureDescriptor.Name) + fileNameSuffix;
             ImageFileManager.SavePicture(imageData.Image, fileName);
         }
         #endregion
